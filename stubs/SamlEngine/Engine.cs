@@ -7,7 +7,7 @@ using eu.stork.peps.auth.commons;
 
 namespace eu.stork.peps.auth.engine
 {
-    public static class SAMLNamespaces
+    internal static class SAMLNamespaces
     {
         public const string Protocol = "urn:oasis:names:tc:SAML:2.0:protocol";
         public const string Assertion = "urn:oasis:names:tc:SAML:2.0:assertion";
