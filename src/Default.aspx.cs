@@ -19,8 +19,8 @@ namespace eu.stork.sp
     public partial class _Default : System.Web.UI.Page
     {
         private bool devTest;
-        private bool reqAll;
-        private bool reqAllMand;
+        private bool reqAll { get { return ViewState["reqAll"] != null && (bool)ViewState["reqAll"]; } set { ViewState["reqAll"] = value; } }
+        private bool reqAllMand { get { return ViewState["reqAllMand"] != null && (bool)ViewState["reqAllMand"]; } set { ViewState["reqAllMand"] = value; } }
 
         #region Private Methods
 
@@ -144,7 +144,7 @@ namespace eu.stork.sp
                 return Convert.ToBase64String(Encoding.UTF8.GetBytes(xmlMalFormedStr));
             }
 
-            if (CheckBoxChangeSignedContent.Checked)
+            if (CheckBoxChangeSignedContent.Checked && samlReqXML.GetElementsByTagName("stork:RequestedAttribute").Count > 0)
             {
                 // Changes the signed content of the SAML Request
                 XmlElement root = samlReqXML.DocumentElement;

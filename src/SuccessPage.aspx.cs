@@ -57,7 +57,7 @@ namespace eu.stork.sp
             else
             {
                 Label reqAtts = new Label();
-                reqAtts.Text = "<br/></br><h2>"+GetLocalResourceObject("LblLoginSucceeded").ToString()+"</h2><div id='space'></div><h2>" + GetLocalResourceObject("LblRequestedData").ToString() + "</h2><div id='space'></div><table class='tabla' colpadding=4><tbody><tr class='filatit'><td>"+GetLocalResourceObject("LblAttributeName").ToString()+"</th><th>"+GetLocalResourceObject("LblAttributeValue").ToString()+"</th><th>"+GetLocalResourceObject("LblAttributeValue").ToString()+"</th></tr>";
+                reqAtts.Text = "<br/></br><h2>"+GetLocalResourceObject("LblLoginSucceeded").ToString()+"</h2><div id='space'></div><h2>" + GetLocalResourceObject("LblRequestedData").ToString() + "</h2><div id='space'></div><table class='tabla' colpadding=4><tbody><tr class='filatit'><th>"+GetLocalResourceObject("LblAttributeName").ToString()+"</th><th>"+GetLocalResourceObject("LblAttributeValue").ToString()+"</th><th>"+GetLocalResourceObject("LblAttributeStatus").ToString()+"</th></tr>";
 
 
 
