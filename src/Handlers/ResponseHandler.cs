@@ -18,21 +18,21 @@ namespace eu.stork.sp.Handlers
         {
 
             string samlResponseField = ConfigurationSettingsHelper.GetCriticalConfigSetting("samlResponseField");
-            String samlB64Request = context.Request.Form[samlResponseField];
+            String samlB64Response = context.Request.Form[samlResponseField];
 
-            byte[] base64DecodedBytes = Convert.FromBase64String(samlB64Request);
+            byte[] base64DecodedBytes = Convert.FromBase64String(samlB64Response);
 
-            String samlRequest = Encoding.UTF8.GetString(base64DecodedBytes);
+            String samlResponseXml = Encoding.UTF8.GetString(base64DecodedBytes);
 
             // parse to XMLDocument
-            XmlDocument xmlRequest = new XmlDocument();
-            xmlRequest.XmlResolver = null;
-            xmlRequest.PreserveWhitespace = true;
-            xmlRequest.LoadXml(samlRequest);
+            XmlDocument xmlResponse = new XmlDocument();
+            xmlResponse.XmlResolver = null;
+            xmlResponse.PreserveWhitespace = true;
+            xmlResponse.LoadXml(samlResponseXml);
             SAMLEngine engine = SAMLEngine.Instance;
             engine.Init(HttpContext.Current.Server.MapPath(".") + "/bin/");
 
-            eu.stork.peps.auth.engine.SAMLResponse samlResponse = engine.HandleResponse(xmlRequest);
+            eu.stork.peps.auth.engine.SAMLResponse samlResponse = engine.HandleResponse(xmlResponse);
 
             context.Session.Add("clientRsp", samlResponse);
 
