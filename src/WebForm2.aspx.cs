@@ -20,7 +20,7 @@ namespace eu.stork.sp
             xmlDoc.Load(Server.MapPath(ConfigurationSettingsHelper.GetCriticalConfigSetting("SPVCFile")));
 
             //Display all the nodes in the XML file using OuterXml.
-            SPVersionControl.Text = ("" + xmlDoc.OuterXml + "");
+            SPVersionControl.Text = xmlDoc.OuterXml;
 
         }
     }
